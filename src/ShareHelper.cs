@@ -39,6 +39,7 @@ namespace WindowsShareData
             DataTransferManager dataTransferManager = DataTransferManagerHelper.GetForWindow(hwnd);
             
             // The handler is attached before the sheet is shown so it can answer the data request.
+            dataTransferManager.DataRequested -= OnShareDataRequested;
             dataTransferManager.DataRequested += OnShareDataRequested;
             DataTransferManagerHelper.ShowShareUIForWindow(hwnd);
         }
@@ -77,12 +78,16 @@ namespace WindowsShareData
                     {
                         // Any other failure ends the request without setting any storage items.
                         Console.WriteLine("Get exception when shraing file. {0}", ex);
-                        requestDeferral.Complete();
                         return;
                     }
                 }
                 // Reached only when every path resolved to a file.
                 dataPackage.SetStorageItems(storageItems);
+            }
+            catch (Exception ex)
+            {
+                // A failure in the long-path lookup also ends the request without storage items.
+                Console.WriteLine("Get exception when shraing file. {0}", ex);
             }
             finally
             {

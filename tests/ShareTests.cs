@@ -64,6 +64,11 @@ namespace WindowsShareData.Tests
             string printed = output.ToString();
             Assert.Contains("Get Long path exception when sharing file.", printed);
             AssertShared(printed, "Test share", "Two files", longFile, shortFile);
+
+            // A folder that is itself too long ends the request with nothing shared.
+            output.GetStringBuilder().Clear();
+            ShareHelper.Share((object)new List<string> { new string('d', 260) + "\\x.mp4" }, "Test share", "Too long");
+            Assert.Contains("Nothing to share", output.ToString());
         }
 
         [Fact]
