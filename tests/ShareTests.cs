@@ -52,7 +52,7 @@ namespace WindowsShareData.Tests
         }
 
         [Fact]
-        public void ShareAsMainDoesFindsALongPathThroughItsFolder()
+        public void ShareAsMainDoesFindALongPathThroughItsFolder()
         {
             // The folder stays under 260 characters; the file's whole path does not.
             string longFile = MakeFile(new string('d', 250 - folder.Length) + "/long-path-file.mp4");
