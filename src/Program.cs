@@ -35,9 +35,9 @@ namespace WindowsShareData
             string title = (string)input.title;
             string description = (string)input.description;
 
-            foreach(var fp in filesObject)
+            foreach(var file in filesObject)
             {
-                fullPathOfFiles.Add(fp.ToString());
+                fullPathOfFiles.Add(file.ToString());
             }
             
             ShareHelper.Share(fullPathOfFiles, title, description);

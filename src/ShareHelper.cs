@@ -22,10 +22,10 @@ namespace WindowsShareData
         static string title = "";
         static string description = "";
 
-        internal static void Share(dynamic input, string tt, string desc)
+        internal static void Share(dynamic input, string shareTitle, string shareDescription)
         {
-            title = tt;
-            description = desc;
+            title = shareTitle;
+            description = shareDescription;
             // The dynamic input must convert at run time to List<string>, or this assignment
             // throws.
             files = input;
@@ -62,15 +62,15 @@ namespace WindowsShareData
                         StorageFile thisFile = await StorageFile.GetFileFromPathAsync(filePath);
                         storageItems.Add(thisFile);
                     }
-                    catch(PathTooLongException exx)
+                    catch(PathTooLongException ex)
                     {
-                        Console.WriteLine("Get Long path exception when sharing file. {0}", exx);
+                        Console.WriteLine("Get Long path exception when sharing file. {0}", ex);
                         // only work for long path, do get short path
-                        List<string> fpFiles = filePath.Split('\\').ToList();
-                        string shortFileName = fpFiles[fpFiles.Count - 1];
-                        fpFiles.RemoveAt(fpFiles.Count - 1);
-                        string sf = string.Join("\\", fpFiles);
-                        StorageFolder theFolder = await StorageFolder.GetFolderFromPathAsync(sf);
+                        List<string> pathParts = filePath.Split('\\').ToList();
+                        string shortFileName = pathParts[pathParts.Count - 1];
+                        pathParts.RemoveAt(pathParts.Count - 1);
+                        string folderPath = string.Join("\\", pathParts);
+                        StorageFolder theFolder = await StorageFolder.GetFolderFromPathAsync(folderPath);
                         StorageFile thisFile = await theFolder.GetFileAsync(shortFileName);
                         storageItems.Add(thisFile);
                     }
