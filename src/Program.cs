@@ -17,7 +17,7 @@ namespace WindowsShareData
             
             // Share takes a dynamic argument, so the list is bound at run time and must convert to
             // List<string>.
-            ShareHelper.Share((object)testFiles, "Qsirch PC share", "Description testing");
+            ShareHelper.Share(testFiles, "Qsirch PC share", "Description testing");
 
             // Keeps the process alive while the share sheet and its asynchronous data request run.
             Console.ReadKey();

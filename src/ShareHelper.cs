@@ -119,7 +119,7 @@ namespace WindowsShareData
             get
             {
                 // The DataTransferManager activation factory is cast to the interop interface.
-                return (IDataTransferManagerInterop)(object)WindowsRuntimeMarshal.GetActivationFactory(typeof(DataTransferManager));
+                return (IDataTransferManagerInterop)WindowsRuntimeMarshal.GetActivationFactory(typeof(DataTransferManager));
             }
         }
 

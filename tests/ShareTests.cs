@@ -59,7 +59,7 @@ namespace WindowsShareData.Tests
             string shortFile = MakeFile("short.mp4");
             List<string> files = new List<string> { longFile.Replace('/', '\\'), shortFile.Replace('/', '\\') };
 
-            ShareHelper.Share((object)files, "Test share", "Two files");
+            ShareHelper.Share(files, "Test share", "Two files");
 
             string printed = output.ToString();
             Assert.Contains("Get Long path exception when sharing file.", printed);
@@ -67,7 +67,7 @@ namespace WindowsShareData.Tests
 
             // A folder that is itself too long ends the request with nothing shared.
             output.GetStringBuilder().Clear();
-            ShareHelper.Share((object)new List<string> { new string('d', 260) + "\\x.mp4" }, "Test share", "Too long");
+            ShareHelper.Share(new List<string> { new string('d', 260) + "\\x.mp4" }, "Test share", "Too long");
             Assert.Contains("Nothing to share", output.ToString());
         }
 
